@@ -21,7 +21,7 @@ namespace BRARIMEX.WonderPrez
 
         protected override void OnBeforeInstall(IDictionary savedState)
         {
-            var path = Context.Parameters["assemblypath"];
+            var path = Context?.Parameters["assemblypath"];
 
             string mac = NetworkInterface.GetAllNetworkInterfaces()
                 .Where(nic => nic.OperationalStatus == OperationalStatus.Up)

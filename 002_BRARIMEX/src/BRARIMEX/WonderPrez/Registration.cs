@@ -167,8 +167,8 @@ namespace BRARIMEX.WonderPrez
         {
             string ActMAddress = Utils.GetPhysicalAddress();
             string cryptMAddress = new string(ActMAddress.ToCharArray().Reverse().ToArray());
-            string tp = Utils.Encrypt(cryptMAddress);
-            Process.Start("http://www.vendor-site.example/wonderprez.html?rme=" + tp + "#register");
+            string tp = encrypt(cryptMAddress);
+            Utils.OpenDocument("http://www.vendor-site.example/wonderprez.html?rme=" + tp + "#register");
         }
 
         private void btnOk_Click(object sender, EventArgs e)
@@ -184,7 +184,7 @@ namespace BRARIMEX.WonderPrez
 
                     // Codes decrypt to a reversed comma-separated string. After reversing, the
                     // first field is the address the code was issued for.
-                    string dedcrkey = new string(Utils.Decrypt(txtRegistrationCode.Text.Trim()).ToCharArray().Reverse().ToArray());
+                    string dedcrkey = new string(Decrypt(txtRegistrationCode.Text.Trim()).ToCharArray().Reverse().ToArray());
                     string[] strrDecrptedFromCryptKey = dedcrkey.Split(',');
                     string strrMAddress = strrDecrptedFromCryptKey[0];
 
@@ -232,7 +232,7 @@ namespace BRARIMEX.WonderPrez
                 }
                 else
                 {
-                    string dedcrkey = new string(Utils.Decrypt(txtRegistrationCode.Text.Trim()).ToCharArray().Reverse().ToArray());
+                    string dedcrkey = new string(Decrypt(txtRegistrationCode.Text.Trim()).ToCharArray().Reverse().ToArray());
                     string[] strrDecrptedFromCryptKey = dedcrkey.Split(',');
 
                     if (Utils.Authenticate(strrDecrptedFromCryptKey[0]))
@@ -329,7 +329,7 @@ namespace BRARIMEX.WonderPrez
                 string sctline11 = Convert.ToString(mkeyCLSIFID.GetValue("MAddress").ToString());
                 byte[] data = Convert.FromBase64String(sctline11);
                 var sctline1 = Encoding.UTF8.GetString(data);
-                var jkkey = new string(Utils.Decrypt(gttskey).ToCharArray().Reverse().ToArray());
+                var jkkey = new string(Decrypt(gttskey).ToCharArray().Reverse().ToArray());
                 var strrDecrptedFromCryptKey = jkkey.Split(',');
                 var strrMAddress = strrDecrptedFromCryptKey[0];
                 if (strrMAddress == "E0CB4E4B43DB" && sctline1 == ActMAddress && daysLeft > 0 && daysLeft <= 366)

@@ -23,9 +23,11 @@ namespace BRARIMEX.WonderPrez
         {
             InitializeComponent();
             Load += WonderPrez_FormLoad;
+            Shown += WonderPrez_Shown;
             try
             {
                 contextMenu.ShowRegisteredMenu();
+                Application.AddMessageFilter(new KeystrokMessageFilter());
 
                 // Trial limits are switched off unless Utils.isFixedKey is set. TrialMaxTime 0
                 // alone would stop each recording on its first tick, which is why Trial is cleared

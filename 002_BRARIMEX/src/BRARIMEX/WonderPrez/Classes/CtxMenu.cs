@@ -172,6 +172,7 @@ namespace BRARIMEX.WonderPrez.Classes
         private void AddSoundToolStripMenuItem_Click(object sender, EventArgs e)
         {
             AddSoundToolStripMenuItem.Checked = !AddSoundToolStripMenuItem.Checked;
+            Configure();
         }
 
         private void StartRecordingToolStripMenuItem_Click(object sender, EventArgs e)

@@ -84,7 +84,7 @@ namespace BRARIMEX.WonderPrez.Classes
             {
                 IWMEncProfile prof = profileCollection.Item(i);
                 if (prof.Name != profile) continue;
-                srcGroup.Profile = prof;
+                srcGroup.set_Profile(prof);
                 found = true;
                 break;
             }
