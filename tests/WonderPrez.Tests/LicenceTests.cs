@@ -34,6 +34,16 @@ namespace BRARIMEX.WonderPrez.Tests
             return form.Controls.Find(name, true).Single();
         }
 
+        /// <summary>The registration form as an expired trial leaves it open.</summary>
+        private static Registration ShowExpired()
+        {
+            App.WriteTrial(DateTime.Now.AddDays(-1));
+            var registration = new Registration();
+            registration.Show();
+            App.Pump(1000);
+            return registration;
+        }
+
         [Fact]
         public void FirstStart_BeginsTheTrial_ThenOpensTheSplash()
         {
@@ -71,10 +81,7 @@ namespace BRARIMEX.WonderPrez.Tests
         [Fact]
         public void ExpiredTrial_ShowsTheExpiryMessage_AndKeepsTheForm()
         {
-            App.WriteTrial(DateTime.Now.AddDays(-1));
-            var registration = new Registration();
-            registration.Show();
-            App.Pump(1000);
+            var registration = ShowExpired();
 
             Assert.Equal(2, Dialogs.Seen.Count(text => text.StartsWith(Expired)));
             Assert.True(registration.Visible);
@@ -98,10 +105,7 @@ namespace BRARIMEX.WonderPrez.Tests
         [Fact]
         public void Register_OpensTheRegistrationPage_WithTheEncryptedReversedAddress()
         {
-            App.WriteTrial(DateTime.Now.AddDays(-1));
-            var registration = new Registration();
-            registration.Show();
-            App.Pump(500);
+            var registration = ShowExpired();
 
             var opened = App.Opened(((Button)Find(registration, "btnRegister")).PerformClick);
 
@@ -113,10 +117,7 @@ namespace BRARIMEX.WonderPrez.Tests
         [Fact]
         public void Ok_RefusesAnEmptyAndAWrongCode()
         {
-            App.WriteTrial(DateTime.Now.AddDays(-1));
-            var registration = new Registration();
-            registration.Show();
-            App.Pump(500);
+            var registration = ShowExpired();
             Dialogs.Reset();
 
             ((Button)Find(registration, "btnOk")).PerformClick();
@@ -154,7 +155,12 @@ namespace BRARIMEX.WonderPrez.Tests
 
     public class CommonTests
     {
-        private static readonly string Today = DateTime.Now.Date.ToString("MM/dd/yyyy");
+        private static readonly string Today = Day(0);
+
+        private static string Day(int fromToday)
+        {
+            return DateTime.Now.Date.AddDays(fromToday).ToString("MM/dd/yyyy");
+        }
 
         public CommonTests()
         {
@@ -166,8 +172,8 @@ namespace BRARIMEX.WonderPrez.Tests
         {
             var key = Registry.CurrentUser.CreateSubKey(@"WP\EvaluationLicense");
             key.SetValue("StartDate", Today);
-            key.SetValue("EndDate", DateTime.Now.Date.AddDays(6).ToString("MM/dd/yyyy"));
-            key.SetValue("SystemDate", DateTime.Now.Date.AddDays(-1).ToString("MM/dd/yyyy"));
+            key.SetValue("EndDate", Day(6));
+            key.SetValue("SystemDate", Day(-1));
             key.SetValue("LicenseType", "COMMERCIAL");
 
             Common.CheckEvaluationRegistrySettings();
@@ -185,7 +191,7 @@ namespace BRARIMEX.WonderPrez.Tests
         {
             var key = Registry.CurrentUser.CreateSubKey(@"WPZ\License");
             key.SetValue("StartDate", Today);
-            key.SetValue("EndDate", DateTime.Now.Date.AddDays(20).ToString("MM/dd/yyyy"));
+            key.SetValue("EndDate", Day(20));
             key.SetValue("SystemDate", Today);
 
             Common.CheckLicenseRegistryKeys();

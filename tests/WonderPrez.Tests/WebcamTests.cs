@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -72,7 +73,9 @@ namespace BRARIMEX.WonderPrez.Tests
         {
             App.Program();
 
-            App.Key(shiftDigit);
+            // As the message loop hands a key on: through the filters that the program registered.
+            var message = new Message { WParam = (IntPtr)shiftDigit };
+            Application.FilterMessage(ref message);
 
             Assert.Equal(Utils.WindowSizes[(Utils.CamHeight)height], WmEncoderHelper.Cam.Size);
             AssertBottomLeft(WmEncoderHelper.Cam);
