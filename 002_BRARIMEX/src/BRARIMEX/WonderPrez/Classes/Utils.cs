@@ -8,7 +8,6 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Timer = System.Windows.Forms.Timer;
 
 namespace BRARIMEX.WonderPrez.Classes
 {
