@@ -24,6 +24,7 @@ namespace BRARIMEX.WonderPrez
             InitializeComponent();
             Load += WonderPrez_FormLoad;
             Shown += WonderPrez_Shown;
+            Application.ApplicationExit += (sender, e) => notifyPresenter.Dispose();
             try
             {
                 contextMenu.ShowRegisteredMenu();

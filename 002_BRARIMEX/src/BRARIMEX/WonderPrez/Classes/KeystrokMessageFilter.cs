@@ -10,6 +10,7 @@ namespace BRARIMEX.WonderPrez.Classes
 
         public bool PreFilterMessage(ref Message m)
         {
+            if (m.Msg != 0x0100) return false; // WM_KEYDOWN: the key's release carries the same WParam
             switch ((int)m.WParam | (int)Control.ModifierKeys)
             {
                 case 65584:
