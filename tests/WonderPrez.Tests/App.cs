@@ -44,6 +44,8 @@ namespace BRARIMEX.WonderPrez.Tests
             var before = lines().Length;
             action();
             Assert.True(Pump(() => lines().Length > before, 3000));
+            Pump(300);
+            Assert.Equal(before + 1, lines().Length);
             return lines().Last();
         }
 
@@ -127,11 +129,15 @@ namespace BRARIMEX.WonderPrez.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        /// <summary>A key message as Windows sends it, through the program's hotkey filter.</summary>
+        /// <summary>A key pressed and released as the desktop sends it (WM_KEYDOWN, WM_KEYUP), through the program's hotkey filter.</summary>
         public static void Key(int keyWithModifiers)
         {
-            var message = new Message { WParam = (IntPtr)keyWithModifiers };
-            new KeystrokMessageFilter().PreFilterMessage(ref message);
+            var filter = new KeystrokMessageFilter();
+            foreach (var msg in new[] { 0x0100, 0x0101 })
+            {
+                var message = new Message { Msg = msg, WParam = (IntPtr)keyWithModifiers };
+                filter.PreFilterMessage(ref message);
+            }
             Pump(200);
         }
 

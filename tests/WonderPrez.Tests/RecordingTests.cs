@@ -124,9 +124,26 @@ namespace BRARIMEX.WonderPrez.Tests
         {
             var recording = App.TempFile("recording.wmv");
             File.WriteAllText(recording, "");
+            // The key's release opens no second dialog.
+            Dialogs.Answer("Open", recording);
             Dialogs.Answer("Open", recording);
 
             Assert.Equal(recording, App.Opened(() => App.Key(CtrlO)));
+        }
+
+        [Fact]
+        public void CtrlX_SavesTheRunningRecording_RemovesTheTemporaryOnes_AndThanksOnce()
+        {
+            var saved = App.TempFile("exit.wmv");
+            KeystrokMessageFilter.ContextMenu.StartRecording();
+            var temporary = Recording;
+            Dialogs.Answer("Save", saved);
+            App.Key(CtrlX);
+
+            Assert.Equal("Stopped", File.ReadAllLines(saved).Last());
+            Assert.False(File.Exists(temporary));
+            Assert.Single(Dialogs.Seen, "Thank you for using WonderPrez");
+            Assert.Null(WmEncoderHelper.Cam);
         }
 
         [Fact]

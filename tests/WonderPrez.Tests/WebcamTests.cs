@@ -74,7 +74,7 @@ namespace BRARIMEX.WonderPrez.Tests
             App.Program();
 
             // As the message loop hands a key on: through the filters that the program registered.
-            var message = new Message { WParam = (IntPtr)shiftDigit };
+            var message = new Message { Msg = 0x0100, WParam = (IntPtr)shiftDigit };
             Application.FilterMessage(ref message);
 
             Assert.Equal(Utils.WindowSizes[(Utils.CamHeight)height], WmEncoderHelper.Cam.Size);
