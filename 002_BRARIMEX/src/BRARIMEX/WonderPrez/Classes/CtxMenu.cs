@@ -323,8 +323,8 @@ namespace BRARIMEX.WonderPrez.Classes
 
         public void StartRecording()
         {
-            WmEncoderHelper.Start(Utils.TmrRcCounter);
-            ShowStartMenu();
+            if (WmEncoderHelper.Start(Utils.TmrRcCounter))
+                ShowStartMenu();
         }
         #endregion
 
@@ -341,6 +341,7 @@ namespace BRARIMEX.WonderPrez.Classes
             StartRecordingToolStripMenuItem.Enabled = true;
             StopRecordingToolStripMenuItem.Enabled = false;
             PauseToolStripMenuItem.Enabled = false;
+            ResumeRecodingToolStripMenuItem.Enabled = false;
         }
         #endregion
     }

@@ -10,7 +10,10 @@ namespace BRARIMEX.WonderPrez.Classes
 
         public bool PreFilterMessage(ref Message m)
         {
-            if (m.Msg != 0x0100) return false; // WM_KEYDOWN: the key's release carries the same WParam
+            // Only a key press (WM_KEYDOWN; its release carries the same WParam) outside a text field is a
+            // hotkey, so typing a name in a dialog pauses or stops nothing.
+            var target = Control.FromChildHandle(m.HWnd);
+            if (m.Msg != 0x0100 || target is TextBoxBase || target is ComboBox) return false;
             switch ((int)m.WParam | (int)Control.ModifierKeys)
             {
                 case 65584:

@@ -93,21 +93,22 @@ namespace BRARIMEX.WonderPrez.Classes
 
         /// <summary>
         /// Does nothing when Configure has not run or a recording is already running or paused, so
-        /// a second Start never restarts an active session.
+        /// a second Start never restarts an active session. Returns false when no session is active
+        /// afterwards; callers then keep the stopped menu.
         /// </summary>
-        public static void Start(Timer tmrRcCounter)
+        public static bool Start(Timer tmrRcCounter)
         {
-            if (DesktopEncoder == null) return;
+            if (DesktopEncoder == null) return false;
             if (DesktopEncoder.RunState == WMENC_ENCODER_STATE.WMENC_ENCODER_RUNNING
                 || DesktopEncoder.RunState == WMENC_ENCODER_STATE.WMENC_ENCODER_PAUSED)
-                return;
+                return true;
 
             // The timer is kept so Pause, Resume and Stop can toggle it later. Those methods
             // assume Start has run at least once.
             TmrRcCounter = tmrRcCounter;
 
-            // Any encoder failure is swallowed. The signal colour, timer and start time then stay
-            // as they were, and no recording is running.
+            // An encoder failure is shown to the user. The signal colour, timer and start time then
+            // stay as they were, and no recording is running.
             try
             {
                 IWMEncFile file = DesktopEncoder.File;
@@ -126,9 +127,12 @@ namespace BRARIMEX.WonderPrez.Classes
                 // The start time is set after the encoder starts. The tick handler measures
                 // elapsed time from here.
                 RecordStarttime = DateTime.Now;
+                return true;
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+                return false;
             }
         }
 
