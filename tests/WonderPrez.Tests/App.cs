@@ -130,12 +130,12 @@ namespace BRARIMEX.WonderPrez.Tests
         }
 
         /// <summary>A key pressed and released as the desktop sends it (WM_KEYDOWN, WM_KEYUP), through the program's hotkey filter.</summary>
-        public static void Key(int keyWithModifiers)
+        public static void Key(int keyWithModifiers, Control target = null)
         {
             var filter = new KeystrokMessageFilter();
             foreach (var msg in new[] { 0x0100, 0x0101 })
             {
-                var message = new Message { Msg = msg, WParam = (IntPtr)keyWithModifiers };
+                var message = new Message { Msg = msg, WParam = (IntPtr)keyWithModifiers, HWnd = target == null ? IntPtr.Zero : target.Handle };
                 filter.PreFilterMessage(ref message);
             }
             Pump(200);

@@ -85,6 +85,11 @@ namespace BRARIMEX.WonderPrez.Tests
             KeystrokMessageFilter.ContextMenu.StartRecording();
             App.Pump(1200);
 
+            // Typing in a file dialog's name field, which Mono gives the keys as a ComboBox, pauses nothing.
+            using (var fileName = new ComboBox())
+                App.Key(P, fileName);
+            Assert.Equal("WMENC_ENCODER_RUNNING", State);
+
             App.Key(P);
             Assert.Equal("WMENC_ENCODER_PAUSED", State);
             Assert.Equal(Color.Green, Signal);
