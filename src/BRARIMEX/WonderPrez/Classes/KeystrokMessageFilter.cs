@@ -14,33 +14,33 @@ namespace BRARIMEX.WonderPrez.Classes
             // hotkey, so typing a name in a dialog pauses or stops nothing.
             var target = Control.FromChildHandle(m.HWnd);
             if (m.Msg != 0x0100 || target is TextBoxBase || target is ComboBox) return false;
-            switch ((int)m.WParam | (int)Control.ModifierKeys)
+            switch ((Keys)(int)m.WParam | Control.ModifierKeys)
             {
-                case 65584:
-                case 65632:
+                case Keys.Shift | Keys.D0:
+                case Keys.Shift | Keys.NumPad0:
                     {
                         WmEncoderHelper.Cam.Location = new Point(0, Screen.PrimaryScreen.Bounds.Height - Utils.WindowSizes[Utils.CamHeight.None].Height);
                         WmEncoderHelper.Cam.Size = Utils.WindowSizes[Utils.CamHeight.None];
                         break;
                     }
-                case 65585:
-                case 65633:
+                case Keys.Shift | Keys.D1:
+                case Keys.Shift | Keys.NumPad1:
                     {
                         // Placing CAM in small size.
                         WmEncoderHelper.Cam.Location = new Point(0, Screen.PrimaryScreen.Bounds.Height - Utils.WindowSizes[Utils.CamHeight.Small].Height);
                         WmEncoderHelper.Cam.Size = Utils.WindowSizes[Utils.CamHeight.Small];
                         break;
                     }
-                case 65586:
-                case 65634:
+                case Keys.Shift | Keys.D2:
+                case Keys.Shift | Keys.NumPad2:
                     {
                         // Placing CAM in medium size.
                         WmEncoderHelper.Cam.Location = new Point(0, Screen.PrimaryScreen.Bounds.Height - Utils.WindowSizes[Utils.CamHeight.Medium].Height);
                         WmEncoderHelper.Cam.Size = Utils.WindowSizes[Utils.CamHeight.Medium];
                         break;
                     }
-                case 65587:
-                case 65635:
+                case Keys.Shift | Keys.D3:
+                case Keys.Shift | Keys.NumPad3:
                     {
                         // Placing CAM in larg size.
                         var width = (int)(Screen.PrimaryScreen.WorkingArea.Height * 1.274f);
@@ -49,28 +49,28 @@ namespace BRARIMEX.WonderPrez.Classes
                         WmEncoderHelper.Cam.Size = new Size(width, height);
                         break;
                     }
-                case 80:
+                case Keys.P:
                     {
                         ContextMenu.Pause();
                         break;
                     }
-                case 82:
+                case Keys.R:
                     {
                         ContextMenu.Resume();
                         break;
                     }
-                case 83:
+                case Keys.S:
                     {
                         ContextMenu.Stop();
                         break;
                     }
-                case 131151:
+                case Keys.Control | Keys.O:
                     Utils.OpenMediaFile();
                     break;
-                case 131155:
+                case Keys.Control | Keys.S:
                     ContextMenu.StartRecording();
                     break;
-                case 131160:
+                case Keys.Control | Keys.X:
                     {
                         ContextMenu.Exit();
                         break;
