@@ -149,7 +149,7 @@ namespace BRARIMEX.WonderPrez
             // Minutes are the truncated total. Seconds are only the 0–59 part, so
             // "minutes,seconds" together give the full elapsed time. Example: 125 s gives "2,5".
             int minutes = (int)(DateTime.Now - WmEncoderHelper.RecordStarttime).TotalMinutes;
-            int seconds = Convert.ToInt32((DateTime.Now - WmEncoderHelper.RecordStarttime).Seconds);
+            int seconds = (DateTime.Now - WmEncoderHelper.RecordStarttime).Seconds;
             WmEncoderHelper.Duration = minutes + "," + seconds; // minutes and seconds
             notifyPresenter.Text = minutes + " Minutes :" + seconds + " Seconds";
             // In trial mode the tick that first reaches TrialMaxTime whole minutes stops and saves
@@ -166,12 +166,11 @@ namespace BRARIMEX.WonderPrez
         {
             FormBorderStyle = FormBorderStyle.None;
             var img = picFront.Image;
-            int widthOrHeight;
-            picFront.Width = widthOrHeight = img.Width;
-            Width = widthOrHeight;
+            picFront.Width = img.Width;
+            Width = img.Width;
 
-            picFront.Height = widthOrHeight = img.Height;
-            Height = widthOrHeight;
+            picFront.Height = img.Height;
+            Height = img.Height;
 
             Location = new Point((Screen.PrimaryScreen.WorkingArea.Width - Width) / 2, (Screen.PrimaryScreen.WorkingArea.Height - Height) / 2);
         }
