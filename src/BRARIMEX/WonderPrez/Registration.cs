@@ -166,9 +166,9 @@ namespace BRARIMEX.WonderPrez
         private void btnRegister_Click(object sender, EventArgs e)
         {
             string ActMAddress = Utils.GetPhysicalAddress();
-            string cryptMAddress = new string(ActMAddress.ToCharArray().Reverse().ToArray());
-            string tp = encrypt(cryptMAddress);
-            Utils.OpenDocument("http://www.vendor-site.example/wonderprez.html?rme=" + tp + "#register");
+            string reversedMAddress = new string(ActMAddress.ToCharArray().Reverse().ToArray());
+            string encryptedMAddress = encrypt(reversedMAddress);
+            Utils.OpenDocument("http://www.vendor-site.example/wonderprez.html?rme=" + encryptedMAddress + "#register");
         }
 
         private void btnOk_Click(object sender, EventArgs e)
